@@ -1,4 +1,5 @@
 using UnityEngine;
+using AdmobAdLib;
 using System.Collections.Generic;
 
 public class GameManager : MonoBehaviour {
