@@ -150,7 +150,7 @@ public static class Program {
 			canon.transform.Rotate(new Vector3(0, 0, -45));
 			canon.AddComponent<Collider>();
 			canon.AddComponent<CanonCatchScript>();
-			Make<tk2dSpriteAnimator>("CanonSprite", canon).DefaultClip=new tk2dSpriteAnimationClip { name="fire", duration=0.5f };
+			Make<tk2dSpriteAnimator>("CanonSprite", canon).DefaultClip=new tk2dSpriteAnimationClip { duration=0.5f };
 		}
 		return level;
 	}

@@ -10,7 +10,7 @@ using System.Reflection;
 namespace UnityEngine {
 	public enum KeyCode { None, Escape }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum ForceMode { Force, Acceleration }
+	public enum ForceMode { Acceleration }
 
 	public struct Vector3 {
 		public float x, y, z;
@@ -404,12 +404,13 @@ namespace UnityEngine {
 		}
 
 		public Ray ScreenPointToRay(Vector3 position) {
-			return new Ray { origin=ScreenToWorldPoint(new Vector3(position.x, position.y, 0)), direction=Vector3.forward };
+			return new Ray { origin=ScreenToWorldPoint(new Vector3(position.x, position.y, 0)) };
 		}
 	}
 
+	// Looks along z, as an orthographic camera does.
 	public struct Ray {
-		public Vector3 origin, direction;
+		public Vector3 origin;
 	}
 
 	public struct RaycastHit {
@@ -436,7 +437,6 @@ namespace UnityEngine {
 		public Vector3 velocity;
 		public bool isKinematic;
 
-		// As ForceMode.Acceleration, the one mode the scripts use.
 		public void AddForce(Vector3 force, ForceMode mode) {
 			velocity=velocity+force*Time.deltaTime;
 		}

@@ -16,7 +16,6 @@ public class tk2dUIToggleButton : MonoBehaviour {
 }
 
 public class tk2dSpriteAnimationClip {
-	public string name;
 	public float duration;
 }
 
