@@ -219,7 +219,7 @@ namespace UnityEngine {
 		}
 
 		public static T FindObjectOfType<T>() where T : Object {
-			return Engine.Live().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+			return Engine.Live<T>().FirstOrDefault();
 		}
 	}
 
@@ -448,7 +448,7 @@ namespace UnityEngine {
 		// The nearest collider ahead of the ray whose box holds the ray's x and y.
 		public static bool Raycast(Ray ray, out RaycastHit hit) {
 			hit=new RaycastHit();
-			foreach(Collider collider in Engine.Live().SelectMany(g => g.components).OfType<Collider>()) {
+			foreach(Collider collider in Engine.Live<Collider>()) {
 				Vector3 p=collider.transform.position, size=collider.transform.localScale;
 				float distance=p.z-ray.origin.z;
 				if(distance>=0 && Math.Abs(ray.origin.x-p.x)<=size.x/2 && Math.Abs(ray.origin.y-p.y)<=size.y/2
@@ -514,6 +514,11 @@ namespace UnityEngine {
 			return objects.Where(g => g.activeInHierarchy).ToList();
 		}
 
+		// The components of type T on active objects.
+		internal static List<T> Live<T>() {
+			return Live().SelectMany(g => g.components).OfType<T>().ToList();
+		}
+
 		// OnEnable for each script whose object has become active; a script whose object is no longer
 		// active loses its coroutines.
 		internal static void Sweep() {
@@ -559,7 +564,7 @@ namespace UnityEngine {
 			Sweep();
 			Each(null);
 			Each("FixedUpdate");
-			foreach(Rigidbody body in Live().SelectMany(g => g.components).OfType<Rigidbody>().Where(b => !b.isKinematic)) {
+			foreach(Rigidbody body in Live<Rigidbody>().Where(b => !b.isKinematic)) {
 				body.velocity=body.velocity+Physics.gravity*Time.deltaTime;
 				body.transform.position=body.transform.position+body.velocity*Time.deltaTime;
 			}
@@ -577,7 +582,7 @@ namespace UnityEngine {
 
 		// Start once before a script's first message, then the message.
 		static void Each(string message) {
-			foreach(MonoBehaviour behaviour in Live().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList()) {
+			foreach(MonoBehaviour behaviour in Live<MonoBehaviour>()) {
 				if(!behaviour.gameObject.activeInHierarchy) {
 					continue;
 				}
