@@ -295,6 +295,9 @@ public class GameManager : MonoBehaviour {
 		gameMenu.gameObject.SetActive(true);
 		king.SetActive(true);
 		king.GetComponent<KingScript>().isPause=false;
+		king.GetComponent<KingScript>().jointObject=null;
+		king.GetComponent<KingScript>().isClicked=false;
+		king.GetComponent<KingScript>().isSecondClicked=false;
 		king.transform.parent=GameRoot.transform;
 		if(levels.Count>0) {
 			for(int i=0;i<levels.Count;i++) {

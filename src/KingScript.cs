@@ -28,7 +28,7 @@ public class KingScript : MonoBehaviour {
 					ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 
 					if(Physics.Raycast (ray, out hit)) {
-						if(hit.collider.CompareTag("TouchArea")) {
+						if(hit.collider.CompareTag("TouchArea") && jointObject!=null) {
 
 
 							if(!isClicked) {						

@@ -228,6 +228,9 @@ public class JobTests : IDisposable {
 		Assert.Null(Find("PauseMenu"));
 		Assert.InRange((King.position-new Vector3(0, 4, 0)).magnitude, 0f, 1f);
 		Assert.Equal("0", Text("HudScore"));
+		// A tap before he lands on the new first wheel is no jump, from the old wheel or none.
+		Assert.DoesNotContain("Exception", Run("tap 480 320"));
+		Assert.Same(Find("GameRoot").transform, King.parent);
 		Run("hit King DeathZone", "send GameManager RestartGame");
 		Assert.Null(Find("GameOverMenu"));
 		Assert.NotNull(Find("King"));
