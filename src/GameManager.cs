@@ -201,10 +201,10 @@ public class GameManager : MonoBehaviour {
 		Transform gameOverMenu=Camera.main.transform.FindChild("GameOverMenu");		
 		gameOverMenu.gameObject.SetActive(false);
 		Transform pauseMenu=gameMenu.FindChild("PauseMenu");
-		Transform pause=pauseMenu.FindChild("Menu");		
-		pause.GetComponent<tk2dSprite>().SetSprite("menu_nor");
-		pause=gameOverMenu.FindChild("Menu");
-		pause.GetComponent<tk2dSprite>().SetSprite("menu_nor");
+		Transform menuButton=pauseMenu.FindChild("Menu");		
+		menuButton.GetComponent<tk2dSprite>().SetSprite("menu_nor");
+		menuButton=gameOverMenu.FindChild("Menu");
+		menuButton.GetComponent<tk2dSprite>().SetSprite("menu_nor");
 		pauseMenu.gameObject.SetActive(false);
 		GameRoot.SetActive(false);
 		GameStartGui.SetActive(true);
@@ -262,15 +262,15 @@ public class GameManager : MonoBehaviour {
 		TextMesh totalScore=gameOverGroup.FindChild("TotalScore").GetComponent<TextMesh>();
 		TextMesh totalCombo=gameOverGroup.FindChild("TotalCombo").GetComponent<TextMesh>();
 		TextMesh comboBonus=gameOverGroup.FindChild("ComboBonus").GetComponent<TextMesh>();
-		TextMesh totalScore2=gameOverGroup.FindChild("AllScoreTotal").GetComponent<TextMesh>();
+		TextMesh allScoreTotal=gameOverGroup.FindChild("AllScoreTotal").GetComponent<TextMesh>();
 	
 		totalScore.text=gameObject.GetComponent<ScoreManager>().totalScore.ToString();
 		totalCombo.text=gameObject.GetComponent<ScoreManager>().totalCombos.ToString();
 		comboBonus.text=(gameObject.GetComponent<ScoreManager>().totalCombos*10).ToString();
-		totalScore2.text=(int.Parse(totalScore.text.ToString())+int.Parse(comboBonus.text.ToString())).ToString();
+		allScoreTotal.text=(int.Parse(totalScore.text)+int.Parse(comboBonus.text)).ToString();
 
-		if(PlayerPrefs.GetInt("hiscore",0)<int.Parse(totalScore2.text.ToString())) {
-			PlayerPrefs.SetInt("hiscore",int.Parse(totalScore2.text.ToString()));
+		if(PlayerPrefs.GetInt("hiscore",0)<int.Parse(allScoreTotal.text)) {
+			PlayerPrefs.SetInt("hiscore",int.Parse(allScoreTotal.text));
 			PlayerPrefs.Save();
 		}
 	}

@@ -52,8 +52,8 @@ public class ScoreScript : MonoBehaviour {
         // The popup shows the running streak times ten, so a streak of 5 shows "+50" even if this
         // wheel added less.
         scoreIncrement.GetComponent<TextMesh>().text = "+" + gameManger.GetComponent<ScoreManager>().totalCombosAtaTime * 10;
-        // Fades in at one alpha unit per second. Only the combo text is tested, so both texts must
-        // start at the same alpha.
+        // Fades in at one alpha unit per second. The loops check only the combo text, so both texts
+        // must start at the same alpha.
         while (comboIncrement.GetComponent<TextMesh>().color.a < 1) {
             Vector4 currentColor = comboIncrement.GetComponent<TextMesh>().color;
             currentColor.w += Time.deltaTime;
