@@ -27,10 +27,10 @@ public class VmoveScript : MonoBehaviour
 		this.angle += this.speed;
 		// The absolute sine runs from 0 to 1, so x runs from start minus downRange to start plus
 		// upRange.
-		float num = Mathf.Abs(Mathf.Sin(this.angle));
+		float swing = Mathf.Abs(Mathf.Sin(this.angle));
 		this.upPos = this.startPosition + this.upRange;
 		this.downPos = this.startPosition - this.downRange;
-		float x = this.downPos + (this.upPos - this.downPos) * num;
+		float x = this.downPos + (this.upPos - this.downPos) * swing;
 		base.transform.position = new Vector3(x, base.transform.position.y, base.transform.position.z);
 	}
 }

@@ -29,10 +29,9 @@ public class WheelCatchScript : MonoBehaviour
 		if (collision.gameObject.CompareTag("King") && !this.isCollied) {
 			Camera.main.SendMessage("Jump");
 			collision.rigidbody.velocity = Vector3.zero;
-			Vector3 b = collision.contacts[0].point - base.transform.position;
 			// Points the character's up from the wheel centre to the contact point, so it stands
 			// on the rim.
-			collision.transform.up = b;
+			collision.transform.up = collision.contacts[0].point - base.transform.position;
 			collision.gameObject.transform.position = collision.contacts[0].point;
 			// Kinematic and parented, it rides the wheel's spin and motion instead of falling.
 			collision.gameObject.GetComponent<Rigidbody>().isKinematic = true;
@@ -72,6 +71,5 @@ public class WheelCatchScript : MonoBehaviour
 			yield return 0;
 		}
 		this.isRoutineStarted = false;
-		yield break;
 	}
 }

@@ -23,6 +23,5 @@ public class WheelRotationScript : MonoBehaviour
 		yield return new WaitForSeconds(this.speedTime * Time.deltaTime);
 		this.wheel.Rotate(-Vector3.forward * this.wheelRotationIncrement);
 		base.StartCoroutine(this.RotateWheel());
-		yield break;
 	}
 }
