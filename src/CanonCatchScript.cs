@@ -38,7 +38,7 @@ public class CanonCatchScript : MonoBehaviour {
 			king.GetComponent<Rigidbody>().isKinematic=true;
 			Vector3 pos=gameObject.transform.position;
 			pos.z=z;
-			king.transform.up=gameObject.transform.up;
+			king.up=gameObject.transform.up;
 			king.position=pos;			
 			startAnimation();
 			isCollied=true;

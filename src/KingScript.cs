@@ -109,7 +109,7 @@ public class KingScript : MonoBehaviour {
 
 	IEnumerator AddForce(float forcePower) {
 		Physics.IgnoreCollision(gameObject.transform.GetComponent<Collider>(), jointObject.GetComponent<Collider>(), true);	
-		gameObject.transform.parent=jointObject.transform.parent.transform.parent;
+		gameObject.transform.parent=jointObject.transform.parent.parent;
 		gameObject.GetComponent<Rigidbody>().isKinematic=false;
 		if(isClicked && !isSecondClicked) {
 			if(gameObject.GetComponent<Rigidbody>().velocity.x>0) {			
