@@ -8,13 +8,13 @@ public class KingScript : MonoBehaviour {
 	internal GameObject jointObject;
 	internal bool isClicked;
 	public bool isPause=true;
-	internal Vector3 startlocalPosition;
+	internal Vector3 startPosition;
 	internal bool isSecondClicked=false;
 	internal bool isCameraFallow;
 	public GameObject sky;
 	// Use this for initialization
 	void Start () {	
-		startlocalPosition=transform.position;
+		startPosition=transform.position;
 	}
 	
 	// Update is called once per frame
@@ -51,9 +51,9 @@ public class KingScript : MonoBehaviour {
 			q.z=transform.rotation.z;
 			transform.rotation=q;
 		}
-		if(transform.position.z !=startlocalPosition.z) {
+		if(transform.position.z !=startPosition.z) {
 			Vector3 pos=transform.position;
-			pos.z=startlocalPosition.z;
+			pos.z=startPosition.z;
 			transform.position=pos;
 		}
 
